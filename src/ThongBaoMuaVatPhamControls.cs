@@ -25,7 +25,7 @@ public class ThongBaoMuaVatPhamControls : MonoBehaviour {
         iconGame.sprite2D = SdkControls.It.iconGame;
         lblNamegame.text = SdkControls.It.gameName;
 
-        StartCoroutine(GosuSDK.handle_Order(orderId, orderInfo, amout, resu => {
+        StartCoroutine(handle_Order(orderId, orderInfo, amout, resu => {
             if (resu.code > 0) {
                 obWebview.GetComponent<WebviewControls>().payment(resu.message, rect_webview(), result);
             }

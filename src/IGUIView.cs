@@ -1,0 +1,6 @@
+/// <summary>
+/// A UI view, as UILostHpFormTarget.InitData takes it.
+/// </summary>
+public interface IGUIView
+{
+}
