@@ -41,7 +41,7 @@ public class InitializeUtil
             if(servers.Length <= 0)
                 return string.Empty;
 
-            int n = UnityEngine.Random.Range(0,servers.Length-1);
+            int n = UnityEngine.Random.Range(0,servers.Length);
             if(servers.Length > n)
                 return servers[n].Trim();
         }

@@ -67,7 +67,7 @@ public class ClientVersionData : Singleton<ClientVersionData>
         if (int.TryParse(txt, out value))
 			return value;
 
-		return value;
+		return defult_value;
 	}
 
 	public bool GetBool(string key)
