@@ -760,6 +760,12 @@ public class CameraControl : MonoBehaviour
 		}
 	}
 
+    void OnPostRender()
+    {
+        if (m_showArea)
+            DrawArea();
+    }
+
     private void DrawArea()
     {
         if (m_moveArea == FOCUS_AREA.CIRCLE)

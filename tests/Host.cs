@@ -14,6 +14,8 @@ static class Host
 {
     public static void NewScene()
     {
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+            if (go && go.transform.parent == null) UnityEngine.Object.DestroyImmediate(go);
         EngineHost.NewScene();
         PlayerPrefs.DeleteAll();
         EngineHost.Platform = RuntimePlatform.Android;
@@ -55,6 +57,17 @@ static class Host
         File.WriteAllText(Path.Combine(data, "StreamingAssets", "client_version.ini"), clientVersion);
         if (gameConfig != null) File.WriteAllText(Path.Combine(data, "Resources", "Config", "game_config.txt"), gameConfig);
         EngineHost.DataPath = data;
+    }
+
+    public static Camera MainCamera()
+    {
+        var cam = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+        return cam.GetComponent<Camera>();
+    }
+
+    public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + " but was " + actual);
     }
 
     public static int FreePort()
