@@ -97,6 +97,7 @@ public class QuickList<T>
 					// Shifts the tail left by one to keep order, so removal is linear; only the
 					// first match is removed.
 					for (int b = i; b < m_size; ++b) m_buffer[b] = m_buffer[b+1];
+					m_buffer[m_size] = default(T);
 					return;
 				}
 			}
@@ -115,6 +116,7 @@ public class QuickList<T>
 			--m_size;
 			m_buffer[index] = default(T);
 			for (int b = index; b < m_size; ++b) m_buffer[b] = m_buffer[b + 1];
+			m_buffer[m_size] = default(T);
 		}
 	}
 

@@ -223,6 +223,10 @@ public class UILabelParse : MonoBehaviour {
 			{
 				result += param[i];
 			}
+			else if (i < partCount - 1)
+			{
+				result += regex;
+			}
 		}
 		return result;
 	}

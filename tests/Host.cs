@@ -47,12 +47,13 @@ static class Host
     public static void PlayerData(string clientVersion, string gameConfig = null)
     {
         string shipped = AppContext.BaseDirectory, data = Path.Combine(Path.GetTempPath(), "client-tests", Guid.NewGuid().ToString("N"));
-        foreach (string file in Directory.GetFiles(Path.Combine(shipped, "Resources"), "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(data, Path.GetRelativePath(shipped, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
+        foreach (string folder in new[] { "Resources", "ProjectSettings" })
+            foreach (string file in Directory.GetFiles(Path.Combine(shipped, folder), "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(data, Path.GetRelativePath(shipped, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
         Directory.CreateDirectory(Path.Combine(data, "StreamingAssets"));
         File.WriteAllText(Path.Combine(data, "StreamingAssets", "client_version.ini"), clientVersion);
         if (gameConfig != null) File.WriteAllText(Path.Combine(data, "Resources", "Config", "game_config.txt"), gameConfig);
