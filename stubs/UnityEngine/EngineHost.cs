@@ -26,10 +26,12 @@ namespace UnityEngine
         internal static readonly List<Object> s_pendingDestroy = new List<Object>();
         internal static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         internal static int s_frame;
+        static bool s_inFrame;
         internal static float s_time;
 
         public static void RunFrame()
         {
+            s_inFrame = true;
             foreach (MonoBehaviour mb in s_pendingStart.ToArray())
             {
                 if (!mb) { s_pendingStart.Remove(mb); continue; }
@@ -59,6 +61,7 @@ namespace UnityEngine
             s_pendingDestroy.Clear();
             s_frame++;
             s_time += Time.deltaTime;
+            s_inFrame = false;
         }
 
         public static void RunFrames(int count)
@@ -123,7 +126,8 @@ namespace UnityEngine
             if (co.m_done) return;
             if (!more) { Finish(co); return; }
             co.m_wait = co.m_routine.Current;
-            co.m_resumeFrame = s_frame + 1;
+            // Between frames, a routine waits for the next one; inside a frame, for the one after it.
+            co.m_resumeFrame = s_inFrame ? s_frame + 1 : s_frame;
             if (co.m_wait is WaitForSeconds w) co.m_resumeTime = s_time + w.m_seconds;
         }
 
