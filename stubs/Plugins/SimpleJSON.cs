@@ -23,7 +23,7 @@ namespace SimpleJSON
 
 		public override string ToString()
 		{
-			var writer = new JsonWriter();
+			var writer = new JsonWriter { Validate = false };
 			Write(writer);
 			return writer.ToString();
 		}
