@@ -57,14 +57,11 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return 1f / 60f; } }
-        public static float time { get { return EngineHost.s_time; } }
-        public static int frameCount { get { return EngineHost.s_frame; } }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Application.Log(message?.ToString() ?? "Null", string.Empty, LogType.Log); }
-        public static void LogWarning(object message) { Application.Log(message?.ToString() ?? "Null", string.Empty, LogType.Warning); }
         public static void LogError(object message) { Application.Log(message?.ToString() ?? "Null", string.Empty, LogType.Error); }
         public static void LogException(Exception exception)
         {
@@ -102,8 +99,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static string GetString(string key) { return GetString(key, string.Empty); }
-        public static string GetString(string key, string defaultValue) { return s_values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static string GetString(string key) { return s_values.TryGetValue(key, out object v) && v is string s ? s : string.Empty; }
         public static void SetString(string key, string value) { s_values[key] = value; }
         public static void DeleteAll() { s_values.Clear(); }
     }

@@ -11,8 +11,6 @@ namespace UnityEngine
         public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
@@ -322,7 +320,6 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Exp(float p) { return (float)Math.Exp(p); }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
@@ -334,11 +331,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random s_random = new System.Random();
-        public static int seed { set { s_random = new System.Random(value); } }
+        static readonly System.Random s_random = new System.Random();
         /// <summary>The maximum is exclusive; an empty range gives min.</summary>
         public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)s_random.NextDouble() * (max - min); }
     }
 
     public struct Color

@@ -33,13 +33,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            if (original is GameObject go) return Cloner.Clone(go);
-            if (original is Component c)
-            {
-                GameObject clone = Cloner.Clone(c.gameObject);
-                return clone.GetComponents<Component>()[Array.IndexOf(c.gameObject.GetComponents<Component>(), c)];
-            }
-            return (Object)original.MemberwiseClone();
+            return Cloner.Clone((GameObject)original);
         }
 
         public static void Destroy(Object obj) { if (obj) EngineHost.s_pendingDestroy.Add(obj); }
@@ -77,7 +71,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -188,7 +181,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
@@ -197,7 +189,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

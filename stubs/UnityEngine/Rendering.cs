@@ -166,7 +166,6 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public bool SetPass(int pass) { return true; }
         public void SetTexture(string propertyName, Texture texture) { m_textures[propertyName] = texture; }
-        public Texture GetTexture(string propertyName) { return m_textures.TryGetValue(propertyName, out Texture t) ? t : null; }
     }
 
     public class Texture : Object
