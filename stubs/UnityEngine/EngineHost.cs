@@ -38,7 +38,7 @@ namespace UnityEngine
                 if (!mb.enabled || !mb.gameObject.activeInHierarchy) continue;
                 s_pendingStart.Remove(mb);
                 mb.m_started = true;
-                Invoke(mb, "Start", null, false);
+                Invoke(mb, "Start", null);
             }
             Broadcast("Update");
             foreach (Coroutine co in s_coroutines.ToArray())
@@ -55,7 +55,7 @@ namespace UnityEngine
                 Camera cam = go.GetComponent<Camera>();
                 if (cam != null && cam.enabled && go.activeInHierarchy)
                     foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-                        if (mb.enabled && mb.m_awoken) Invoke(mb, "OnPostRender", null, false);
+                        if (mb.enabled && mb.m_awoken) Invoke(mb, "OnPostRender", null);
             }
             foreach (Object o in s_pendingDestroy.ToArray()) DestroyNow(o);
             s_pendingDestroy.Clear();
@@ -71,7 +71,7 @@ namespace UnityEngine
 
         public static void Pause(bool pause)
         {
-            foreach (MonoBehaviour mb in Live().ToArray()) Invoke(mb, "OnApplicationPause", pause, false);
+            foreach (MonoBehaviour mb in Live().ToArray()) Invoke(mb, "OnApplicationPause", pause);
         }
 
         /// <summary>Starts a new scene: every object not kept by DontDestroyOnLoad is destroyed.</summary>
@@ -93,7 +93,7 @@ namespace UnityEngine
         static void Broadcast(string message)
         {
             foreach (MonoBehaviour mb in Live().ToArray())
-                if (mb.m_started && mb.enabled && mb.gameObject.activeInHierarchy) Invoke(mb, message, null, false);
+                if (mb.m_started && mb.enabled && mb.gameObject.activeInHierarchy) Invoke(mb, message, null);
         }
 
         internal static MethodInfo FindMethod(Type type, string name, int maxParams)
@@ -105,7 +105,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message on a script; an exception is logged and the frame goes on.</summary>
-        internal static bool Invoke(MonoBehaviour mb, string name, object arg, bool withArg)
+        internal static bool Invoke(MonoBehaviour mb, string name, object arg)
         {
             MethodInfo m = FindMethod(mb.GetType(), name, 1);
             if (m == null) return false;
@@ -142,11 +142,11 @@ namespace UnityEngine
             if (!mb.m_awoken)
             {
                 mb.m_awoken = true;
-                Invoke(mb, "Awake", null, false);
+                Invoke(mb, "Awake", null);
             }
             if (mb.enabled && mb)
             {
-                Invoke(mb, "OnEnable", null, false);
+                Invoke(mb, "OnEnable", null);
                 if (!mb.m_started && !s_pendingStart.Contains(mb)) s_pendingStart.Add(mb);
             }
         }
@@ -162,7 +162,7 @@ namespace UnityEngine
                 if (now) Wake(mb);
                 else
                 {
-                    if (mb.m_awoken && mb.enabled) Invoke(mb, "OnDisable", null, false);
+                    if (mb.m_awoken && mb.enabled) Invoke(mb, "OnDisable", null);
                     mb.StopAllCoroutines();
                 }
             }
@@ -193,9 +193,9 @@ namespace UnityEngine
                 if (comp is Transform) { DestroyNow(comp.gameObject); return; }
                 if (comp is MonoBehaviour mb && mb.m_awoken)
                 {
-                    if (mb.enabled && mb.gameObject.activeInHierarchy) Invoke(mb, "OnDisable", null, false);
+                    if (mb.enabled && mb.gameObject.activeInHierarchy) Invoke(mb, "OnDisable", null);
                     mb.StopAllCoroutines();
-                    Invoke(mb, "OnDestroy", null, false);
+                    Invoke(mb, "OnDestroy", null);
                 }
                 comp.gameObject.m_components.Remove(comp);
             }

@@ -152,7 +152,7 @@ namespace UnityEngine
             bool received = false;
             foreach (Component c in m_components.ToArray())
                 if (c is MonoBehaviour mb && !mb.m_destroyed)
-                    received |= EngineHost.Invoke(mb, methodName, value, true);
+                    received |= EngineHost.Invoke(mb, methodName, value);
             if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
@@ -203,8 +203,8 @@ namespace UnityEngine
                 m_Enabled = value;
                 if (this is MonoBehaviour mb && mb.m_awoken && gameObject.activeInHierarchy)
                 {
-                    EngineHost.Invoke(mb, value ? "OnEnable" : "OnDisable", null, false);
-                    if (value && !mb.m_started) EngineHost.s_pendingStart.Add(mb);
+                    if (value) EngineHost.Wake(mb);
+                    else EngineHost.Invoke(mb, "OnDisable", null);
                 }
             }
         }
