@@ -118,6 +118,8 @@ public class SdkLoginTests
         Assert.Null(sdk.GetComponentInChildren<LoginControls>());
         Assert.NotEqual(token, GosuSDK.accecstoken);
         Assert.Equal(name, sdk._profile.UserName);
+        sdk.closePop();
+        Assert.NotNull(SdkScene.Open<TaiKhoanControls>(sdk.login));
 
         sdk.logoOut();
         Assert.False(sdk.isLogined);
@@ -194,8 +196,15 @@ public class SdkLoginTests
         Assert.NotNull(SdkScene.Open<NhapSdtControls>(link.lienkettaikhoan));
         Assert.Equal(name, SdkControls.It._profile.UserName);
         Assert.False(SdkControls.It.isRegFastAccount);
-        Assert.NotNull(SdkScene.Open<TaiKhoanControls>(SdkScene.Open<NhapSdtControls>(SdkControls.It.showNhapSdt).handle_back));
+        TaiKhoanControls account = SdkScene.Open<TaiKhoanControls>(SdkScene.Open<NhapSdtControls>(SdkControls.It.showNhapSdt).handle_back);
+        OnLoginComplete none = p => { };
+        SdkControls.onLoginComplete += none;
+        try { account.vaogame(); }
+        finally { SdkControls.onLoginComplete -= none; }
         GosuSDK.login(name, "secret9", (ok, p) => Assert.True(ok));
+        Assert.NotNull(SdkScene.Open<TaiKhoanControls>(SdkControls.It.login));
+        EngineHost.RunFrame();
+        Assert.Equal(name, AccountName());
     }
 
     [Fact]

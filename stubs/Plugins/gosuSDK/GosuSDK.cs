@@ -192,6 +192,8 @@ namespace com.gosu.gosuSDK
 			p.Status = 0;
 			Accounts[newName] = p;
 			s_passwords[newName] = password;
+			foreach (string token in new List<string>(s_tokens.Keys))
+				if (s_tokens[token] == username) s_tokens[token] = newName;
 			result(true);
 		}
 
@@ -267,7 +269,6 @@ namespace com.gosu.gosuSDK
 			{
 				string username;
 				if (!form.TryGetValue("access_token", out value) || !s_tokens.TryGetValue(value, out username)) return null;
-				s_tokens.Remove(value);
 				return "{\"access_token\": \"" + NewToken(username) + "\"}";
 			}
 			if (path == "paygate/init")
