@@ -147,7 +147,6 @@ public class WidgetTests
         foreach (System.Type t in new[] { typeof(ParticleSystem), typeof(MeshRenderer), typeof(SkinnedMeshRenderer) })
         {
             var go = new GameObject(t.Name, t);
-            if (t == typeof(ParticleSystem)) go.AddComponent<Renderer>();
             var m = new Material(Shader.Find("Effect"));
             go.GetComponent<Renderer>().sharedMaterials = new[] { m };
             go.transform.parent = widget.transform;

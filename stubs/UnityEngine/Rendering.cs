@@ -268,6 +268,7 @@ namespace UnityEngine
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
+    [RequireComponent(typeof(Renderer))]
     public sealed class ParticleSystem : Component { }
     public sealed class Animator : Behaviour { }
 }
