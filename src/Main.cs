@@ -254,6 +254,7 @@ public class Main : MonoBehaviour
 
             if (CheckAssetVersion())
             {
+                local_text = stream_text;
                 Singleton<ClientVersionData>.Instance.SetVersionData(VersionDataEnum.Local, stream_text);
             }
 

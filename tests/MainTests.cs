@@ -90,6 +90,7 @@ public class MainTests
 
         Assert.Equal((replaced ? package : local).Trim(), File.ReadAllText(LocalCopy).Trim());
         Assert.Equal(!replaced, File.Exists(Path.Combine(Application.persistentDataPath, "res.dat")));
+        Assert.Equal(replaced ? "1.0.0" : localVersion, ClientVersionData.Instance.GetString("version"));
     }
 
     [Theory]
