@@ -90,7 +90,7 @@ public class UILabelParse : MonoBehaviour {
 		m_list = new List<SubLabelInfo>();
 		// Each brace group becomes one sub-template; a group containing '#' or '|' is not matched
 		// and stays as literal text.
-		MatchCollection matches = Regex.Matches(labelTex, "\\{[^\\}|^#]+\\}+", RegexOptions.Multiline);
+		MatchCollection matches = Regex.Matches(labelTex, "\\{[^\\}|#]+\\}+", RegexOptions.Multiline);
 		foreach (Match match in matches)
 		{
 			SubLabelInfo info = new SubLabelInfo(match.Value);

@@ -43,6 +43,7 @@ public class LabelParseTests
         Assert.Equal("100", Show("{@0:hp}", entity).text);
         Assert.Equal("201", Show("{@0:hp*2+1}", entity).text);
         Assert.Equal("100/100", Show("{@0:hp}/{@0:hp}", entity).text);
+        Assert.Equal("EXP 490", Show("EXP {@0:mp^2*10}", entity).text);
     }
 
     [Fact]
