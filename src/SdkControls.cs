@@ -55,6 +55,8 @@ public class SdkControls : MonoBehaviour {
             StartCoroutine(this.refertoken(_profile.accecstoken, result => {
                 if (result) {
                     showTaikhoan();
+                } else {
+                    showLogin();
                 }
             }));
         }
@@ -79,7 +81,13 @@ public class SdkControls : MonoBehaviour {
         wform.AddField("access_token", token);
         WWW wrequest = new WWW("https://id.payportal.example/auth/FreshToken", wform);
         yield return wrequest;
+        if (wrequest.error != null) {
+            wrequest.Dispose();
+            result(false);
+            yield break;
+        }
         JSONNode data = JSON.Parse(wrequest.text);
+        wrequest.Dispose();
         StartCoroutine(GosuSDK.requestProfile(data["access_token"], (res, Prof) => {
             if (res) {
                 GosuSDK.accecstoken = data["access_token"];

@@ -109,7 +109,7 @@ public class SdkLoginTests
         SdkControls.onLoginComplete += handler;
         try { SdkControls.It.GetComponentInChildren<TaiKhoanControls>().vaogame(); }
         finally { SdkControls.onLoginComplete -= handler; }
-        string token = GosuSDK.accecstoken;
+        string token = GosuSDK.accecstoken, saved = PlayerPrefs.GetString("profile");
 
         Assert.Equal(name, entered.username);
         Assert.True(sdk.isLogined);
@@ -123,6 +123,10 @@ public class SdkLoginTests
 
         sdk.logoOut();
         Assert.False(sdk.isLogined);
+        Assert.NotNull(SdkScene.Open<LoginControls>(sdk.login));
+
+        sdk.closePop();
+        PlayerPrefs.SetString("profile", saved.Replace(token, "stale"));
         Assert.NotNull(SdkScene.Open<LoginControls>(sdk.login));
     }
 

@@ -118,8 +118,10 @@ namespace SimpleJSON
 
 	public static class JSON
 	{
+		/// <summary>Null for empty text, as SimpleJSON gives no node then.</summary>
 		public static JSONNode Parse(string aJSON)
 		{
+			if (aJSON.Trim().Length == 0) return null;
 			return JSONNode.From(JsonMapper.ToObject(aJSON));
 		}
 	}
