@@ -63,6 +63,7 @@ public class Main : MonoBehaviour
             s_Activity = jcUnityPlayer.GetStatic<AndroidJavaObject>(
                 "currentActivity");
         }
+        jcUnityPlayer.Dispose();
 
         return s_Activity;
     }
@@ -238,6 +239,7 @@ public class Main : MonoBehaviour
                 stream_text = www.text.Trim();
                 Singleton<ClientVersionData>.Instance.SetVersionData(VersionDataEnum.Streaming, stream_text);
             }
+            www.Dispose();
             //获取沙盒中的version
             www = new WWW("file:///" + local_url);
             yield return www;
@@ -251,6 +253,7 @@ public class Main : MonoBehaviour
                 local_text = www.text.Trim();
                 Singleton<ClientVersionData>.Instance.SetVersionData(VersionDataEnum.Local, local_text);
             }
+            www.Dispose();
 
             if (CheckAssetVersion())
             {
@@ -364,7 +367,9 @@ public class Main : MonoBehaviour
         catch (System.Exception ex)
         {
             Debug.LogException(ex);
+            DoError();
         }
+        www.Dispose();
     }
 
     void DeleteAsset(string path)

@@ -58,12 +58,18 @@ public class MainTests
     public void NewServerCodeIsDownloadedAndItsClientMainStarted()
     {
         Host.NewScene();
-        var zip = new MemoryStream();
-        using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
-        using (Stream entry = archive.CreateEntry("lj_client").Open())
-            entry.Write(File.ReadAllBytes(typeof(Main).Assembly.Location));
+        MemoryStream zip = null, broken = null;
+        foreach (byte[] code in new[] { TestServer.Text("no code"), File.ReadAllBytes(typeof(Main).Assembly.Location) })
+        {
+            broken = zip;
+            zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            using (Stream entry = archive.CreateEntry("lj_client").Open())
+                entry.Write(code);
+        }
         string url = null;
-        using var server = new TestServer(p => p == "/client_version.ini" ? TestServer.Text(Ini(url, code: "2")) : p == "/v/lj_client.ab" ? zip.ToArray() : null);
+        int bundles = 0;
+        using var server = new TestServer(p => p == "/client_version.ini" ? TestServer.Text(Ini(url, code: "2")) : p == "/v/lj_client.ab" ? (bundles++ == 0 ? broken : zip).ToArray() : null);
         url = server.Url;
         Host.PlayerData(Ini(url), "code=1\n");
         Host.StartClient();
@@ -71,6 +77,7 @@ public class MainTests
 
         Assert.Equal("Client_Main", client.GetType().FullName);
         Assert.NotSame(typeof(Main).Assembly, client.GetType().Assembly);
+        Assert.Equal(2, bundles);
         Assert.Equal(zip.ToArray(), File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "lj_client.ab")));
         Assert.Equal(url + "v/", client.GetType().GetField("m_serverAdrees").GetValue(client));
     }

@@ -118,6 +118,8 @@ namespace UnityEngine
             Debug.Log("AndroidJavaObject: " + call);
         }
 
+        public void Dispose() { }
+
         public T GetStatic<T>(string fieldName)
         {
             Calls.Add(m_name + "." + fieldName);
