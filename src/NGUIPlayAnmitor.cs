@@ -7,6 +7,7 @@ public class NGUIPlayAnmitor : MonoBehaviour
 	public  static float AnmitorX = 100000f;
 	private Camera m_Camera;//渲染ui的相机
 	private RenderTexture MainHtt;
+	private float m_AnmitorX;//x of the slot this preview holds
 	void Start()
 	{
 		m_MainTexture = gameObject.GetComponent<UITexture>();
@@ -20,8 +21,9 @@ public class NGUIPlayAnmitor : MonoBehaviour
 			return;
 		
 		// Each preview parks its model 100 units further along x so previews do not overlap;
-		// OnDestroy steps the shared counter back.
+		// OnDestroy steps the shared counter back when this preview holds the last slot.
 		m_AnmitorTarget.transform.position = new Vector3(AnmitorX, 0, 0);
+		m_AnmitorX = AnmitorX;
 		AnmitorX+=100;
 		//创建贴图
 		MainHtt = new RenderTexture(m_MainTexture.width, m_MainTexture.height, 24);
@@ -78,11 +80,15 @@ public class NGUIPlayAnmitor : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		AnmitorX-=100;
+		if (null == MainHtt)
+			return;
+		if (m_AnmitorX + 100 == AnmitorX)
+			AnmitorX-=100;
 		m_MainTexture.mainTexture = null;
 		m_MainTexture = null;
 		m_AnmitorTarget = null;
 		m_Camera = null;
+		Destroy(MainHtt);
 		MainHtt = null;
 	}
 	

@@ -32,17 +32,28 @@ public class PreviewTests
         Assert.Equal(new[] { 1, 2, 0 }, visited);
     }
 
-    [Fact]
-    public void ModelPreviewRendersIntoTheTextureOnTheWorldMapLayer()
+    static GameObject Preview(GameObject model)
     {
-        Host.NewScene();
-        var model = new GameObject("Model");
-        var lens = new GameObject("Lens", typeof(Camera));
-        lens.transform.parent = model.transform;
         var view = new GameObject("Preview", typeof(UITexture));
         view.GetComponent<UITexture>().width = 200;
         view.GetComponent<UITexture>().height = 100;
         view.AddComponent<NGUIPlayAnmitor>().m_AnmitorTarget = model;
+        return view;
+    }
+
+    static GameObject Model()
+    {
+        var model = new GameObject("Model");
+        new GameObject("Lens", typeof(Camera)).transform.parent = model.transform;
+        return model;
+    }
+
+    [Fact]
+    public void ModelPreviewRendersIntoTheTextureOnTheWorldMapLayer()
+    {
+        Host.NewScene();
+        GameObject model = Model(), lens = model.transform.GetChild(0).gameObject;
+        GameObject view = Preview(model);
         float x = NGUIPlayAnmitor.AnmitorX;
         EngineHost.RunFrame();
 
@@ -58,7 +69,19 @@ public class PreviewTests
         Assert.Equal(x + 100, NGUIPlayAnmitor.AnmitorX);
 
         Object.Destroy(view);
-        EngineHost.RunFrame();
+        EngineHost.RunFrames(2);
         Assert.Equal(x, NGUIPlayAnmitor.AnmitorX);
+        Assert.True(rt == null);
+
+        // Two previews open, the first closed: a new one does not take the second's place.
+        GameObject first = Preview(Model()), second = Model();
+        Preview(second);
+        EngineHost.RunFrame();
+        Object.Destroy(first);
+        EngineHost.RunFrame();
+        GameObject third = Model();
+        Preview(third);
+        EngineHost.RunFrame();
+        Assert.NotEqual(second.transform.position.x, third.transform.position.x);
     }
 }

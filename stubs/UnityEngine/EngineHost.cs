@@ -57,8 +57,10 @@ namespace UnityEngine
                     foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
                         if (mb.enabled && mb.m_awoken) Invoke(mb, "OnPostRender", null);
             }
-            foreach (Object o in s_pendingDestroy.ToArray()) DestroyNow(o);
+            Object[] destroyed = s_pendingDestroy.ToArray();
+            // What OnDestroy destroys in turn waits for the next frame.
             s_pendingDestroy.Clear();
+            foreach (Object o in destroyed) DestroyNow(o);
             s_frame++;
             s_time += Time.deltaTime;
             s_inFrame = false;
