@@ -143,6 +143,8 @@ public class CameraControl : MonoBehaviour
         "    ZWrite Off Cull Off Fog { Mode Off } " +
         "    BindChannels {" +
         "    Bind \"vertex\", vertex Bind \"color\", color }} } }";
+		if (m_areaMat != null)
+			Destroy(m_areaMat);
 		m_areaMat = new Material(m_strShader);
 		// Hide flags keep the material and its shader out of the hierarchy and out of saved
 		// scenes.
@@ -212,6 +214,8 @@ public class CameraControl : MonoBehaviour
     {
         m_camera = null;
         m_strShader = string.Empty;
+        if (m_areaMat != null)
+            Destroy(m_areaMat);
         m_areaMat = null;
     }
 
@@ -390,12 +394,12 @@ public class CameraControl : MonoBehaviour
         }
         else if (m_moveArea == FOCUS_AREA.RECTANGLE)
         {
-            // For the rectangle, x is divided by the aspect and y multiplied by it before the
-            // test. A width of 200 on a 1920 px screen gives a half-extent of 100/1920 ≈ 0.052.
-            float x = m_clampedNDSPos.x / m_camera.aspect;
-            float y = m_clampedNDSPos.y * m_camera.aspect;
-            float w = m_moveAreaWidth * 0.5f / Screen.width;
-            float h = m_moveAreaHeight * 0.5f / Screen.height;
+            // For the rectangle, each half-extent is scaled by half the screen size, as the drawn
+            // rectangle: a width of 200 on a 1920 px screen gives 100/960 ≈ 0.104.
+            float x = m_clampedNDSPos.x;
+            float y = m_clampedNDSPos.y;
+            float w = m_moveAreaWidth * 0.5f / (Screen.width * 0.5f);
+            float h = m_moveAreaHeight * 0.5f / (Screen.height * 0.5f);
 
             if (Mathf.Abs(x) > w || Mathf.Abs(y) > h)
             {

@@ -58,7 +58,7 @@ public class GameItemAtlasSelect : MonoBehaviour
         {
             // When EquipAtlas is unset, these codes fall through to the checks below and end at
             // the expand list or OtherAtlas. The same happens for 2020 without GemAtlas and for
-            // 2070/4000 without GodAtlas.
+            // 2070/4000 and 6010/6020/6030 without GodAtlas.
             if (itemType.Equals("2010") || itemType.Equals("2090"))
             {
                 if (null != EquipAtlas)
@@ -83,7 +83,7 @@ public class GameItemAtlasSelect : MonoBehaviour
                     }
                 }
 
-                if (itemType.Equals("6010") || itemType.Equals("6020") || itemType.Equals("6030"))
+                if ((itemType.Equals("6010") || itemType.Equals("6020") || itemType.Equals("6030")) && null != GodAtlas)
                 {
                     uiSprite.atlas = GodAtlas;
                 }

@@ -77,6 +77,7 @@ public class GameLanguage : Singleton<GameLanguage>
         catch (System.Exception ex)
         {
             Debug.LogException(ex);
+            return false;
         }
         return true;
     }

@@ -147,6 +147,7 @@ public class CameraTests
         Assert.True(Speeds(FOCUS_AREA.CIRCLE, Vector3.zero) < 5);
         Assert.True(Speeds(FOCUS_AREA.CIRCLE, new Vector3(40, 0, 0)) > 5);
         Assert.True(Speeds(FOCUS_AREA.RECTANGLE, Vector3.zero) < 5);
+        Assert.True(Speeds(FOCUS_AREA.RECTANGLE, new Vector3(1.4f, 0, 1.4f)) < 5);
         Assert.True(Speeds(FOCUS_AREA.RECTANGLE, new Vector3(40, 0, 0)) > 5);
     }
 
