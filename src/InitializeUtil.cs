@@ -65,7 +65,7 @@ public class InitializeUtil
             int val = 0;
             if (int.TryParse(strs[i], out val))
             {
-                value += (int)(val * Mathf.Pow((float)(10.0f), (float)(strs.Length - i)));
+                value += (int)(val * Mathf.Pow((float)(100.0f), (float)(strs.Length - 1 - i)));
             }
         }
         return value;

@@ -14,13 +14,14 @@ public class VersionRulesTests
     }
 
     [Fact]
-    public void CompartVersionIsFalseOnlyForAnOlderOrOtherLengthLocalVersion()
+    public void VersionsCompareByTheirNumberedParts()
     {
         Assert.False(InitializeUtil.CompartVersion("1.0.9", "1.1.0"));
         Assert.True(InitializeUtil.CompartVersion("1.2.0", "1.1.9"));
         Assert.True(InitializeUtil.CompartVersion("1.1.0", "1.1.0"));
         Assert.False(InitializeUtil.CompartVersion("1.1", "1.1.0"));
         Assert.True(InitializeUtil.CompartVersion("", "1.1.0"));
+        Assert.True(InitializeUtil.GetServerVersion("2.0.0") > InitializeUtil.GetServerVersion("1.10.0"));
     }
 
     [Fact]
