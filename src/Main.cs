@@ -294,10 +294,10 @@ public class Main : MonoBehaviour
             WWW ServerDll = new WWW(InitializeUtil.GetServerAdressOfDateTime(ServerAddrees+DLL));
             yield return ServerDll;
 
-            if (ServerDll.error != null)
+            if (ServerDll.error != null || ServerDll.assetBundle == null)
             {
                 Debug.LogError("Errro: Server is not find "+ServerDll.url);
-                //网络出问题
+                //网络出问题，或下载的代码包已损坏
                 ClearTaskFunction();
                 DoError();
                 yield break;

@@ -69,15 +69,21 @@ public class MainTests
         }
         string url = null;
         int bundles = 0;
-        using var server = new TestServer(p => p == "/client_version.ini" ? TestServer.Text(Ini(url, code: "2")) : p == "/v/lj_client.ab" ? (bundles++ == 0 ? broken : zip).ToArray() : null);
+        using var server = new TestServer(p => p == "/client_version.ini" ? TestServer.Text(Ini(url, code: "2")) : p == "/v/lj_client.ab" ? (bundles++ == 0 ? broken.ToArray()[..30] : (bundles == 2 ? broken : zip).ToArray()) : null);
         url = server.Url;
         Host.PlayerData(Ini(url), "code=1\n");
         Host.StartClient();
-        MonoBehaviour client = Host.RunUntilClient();
+        var logged = new System.Collections.Generic.List<string>();
+        Application.LogCallback log = (c, s, t) => logged.Add(c);
+        Application.logMessageReceived += log;
+        MonoBehaviour client;
+        try { client = Host.RunUntilClient(600); }
+        finally { Application.logMessageReceived -= log; }
 
         Assert.Equal("Client_Main", client.GetType().FullName);
         Assert.NotSame(typeof(Main).Assembly, client.GetType().Assembly);
-        Assert.Equal(2, bundles);
+        Assert.Equal(3, bundles);
+        Assert.DoesNotContain(logged, l => l.StartsWith("NullReferenceException"));
         Assert.Equal(zip.ToArray(), File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "lj_client.ab")));
         Assert.Equal(url + "v/", client.GetType().GetField("m_serverAdrees").GetValue(client));
     }
