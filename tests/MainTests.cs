@@ -58,18 +58,18 @@ public class MainTests
     public void NewServerCodeIsDownloadedAndItsClientMainStarted()
     {
         Host.NewScene();
-        MemoryStream zip = null, broken = null;
-        foreach (byte[] code in new[] { TestServer.Text("no code"), File.ReadAllBytes(typeof(Main).Assembly.Location) })
+        static byte[] Bundle(byte[] code)
         {
-            broken = zip;
-            zip = new MemoryStream();
+            var zip = new MemoryStream();
             using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
             using (Stream entry = archive.CreateEntry("lj_client").Open())
                 entry.Write(code);
+            return zip.ToArray();
         }
+        byte[] good = Bundle(File.ReadAllBytes(typeof(Main).Assembly.Location)), broken = Bundle(TestServer.Text("no code"));
         string url = null;
         int bundles = 0;
-        using var server = new TestServer(p => p == "/client_version.ini" ? TestServer.Text(Ini(url, code: "2")) : p == "/v/lj_client.ab" ? (bundles++ == 0 ? broken.ToArray()[..30] : (bundles == 2 ? broken : zip).ToArray()) : null);
+        using var server = new TestServer(p => p == "/client_version.ini" ? TestServer.Text(Ini(url, code: "2")) : p == "/v/lj_client.ab" ? (bundles++ == 0 ? broken[..30] : bundles == 2 ? broken : good) : null);
         url = server.Url;
         Host.PlayerData(Ini(url), "code=1\n");
         Host.StartClient();
@@ -84,7 +84,7 @@ public class MainTests
         Assert.NotSame(typeof(Main).Assembly, client.GetType().Assembly);
         Assert.Equal(3, bundles);
         Assert.DoesNotContain(logged, l => l.StartsWith("NullReferenceException"));
-        Assert.Equal(zip.ToArray(), File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "lj_client.ab")));
+        Assert.Equal(good, File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "lj_client.ab")));
         Assert.Equal(url + "v/", client.GetType().GetField("m_serverAdrees").GetValue(client));
     }
 
