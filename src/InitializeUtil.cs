@@ -26,9 +26,7 @@ public class InitializeUtil
 
     public static string GetStreamingURLForWWW()
     {
-        string url = string.Empty;
-        url = "jar:File://"+Application.dataPath+"!/assets/";
-        return url;
+        return "jar:File://"+Application.dataPath+"!/assets/";
     }
     
     public static string GetServerAdress(string[] servers)
@@ -65,7 +63,7 @@ public class InitializeUtil
             int val = 0;
             if (int.TryParse(strs[i], out val))
             {
-                value += (int)(val * Mathf.Pow((float)(100.0f), (float)(strs.Length - 1 - i)));
+                value += (int)(val * Mathf.Pow(100.0f, strs.Length - 1 - i));
             }
         }
         return value;

@@ -88,7 +88,7 @@ public class Main : MonoBehaviour
             return;
         }
         InitializeGameUI.ShowInitializeUI();
-        lcoal_stream_url = InitializeUtil.GetStreamingURLForWWW() + RVL;
+        local_stream_url = InitializeUtil.GetStreamingURLForWWW() + RVL;
         local_url = InitializeUtil.GetWorkPath()+RVL;
     }
 
@@ -122,13 +122,13 @@ public class Main : MonoBehaviour
         {
             MainAssembly = Assembly.GetExecutingAssembly();
 
-            Type script1 = MainAssembly.GetType("Client_Main");
+            Type clientMainType = MainAssembly.GetType("Client_Main");
             GameObject obj = GameObject.Find("Client_Main");
             if (null == obj)
             {
                 obj = new GameObject("Client_Main");               
             }
-            obj.AddComponent(script1);
+            obj.AddComponent(clientMainType);
             if (Application.platform != RuntimePlatform.OSXEditor 
                 && Application.platform != RuntimePlatform.WindowsEditor
                 && Application.platform != RuntimePlatform.WindowsPlayer
@@ -232,7 +232,7 @@ public class Main : MonoBehaviour
         {
 
             //获取安装包里的version
-            www = new WWW(lcoal_stream_url);
+            www = new WWW(local_stream_url);
             yield return www;
             if (www.error == null)
             {
@@ -266,7 +266,7 @@ public class Main : MonoBehaviour
             Dictionary<string, string> tmp_dic = Singleton<ClientVersionData>.Instance.GetData(VersionDataEnum.Streaming);
             if(tmp_dic == null || tmp_dic.Count <= 0)
             {
-                www = new WWW(lcoal_stream_url);
+                www = new WWW(local_stream_url);
                 yield return www;
                 if (www.error == null)
                 {
@@ -334,11 +334,11 @@ public class Main : MonoBehaviour
                 || Application.platform == RuntimePlatform.OSXEditor
                 || Application.platform == RuntimePlatform.OSXPlayer)
             {
-                url = "File://" + Application.dataPath + "/StreamingAssets/lj_client.ab";
+                url = "File://" + Application.dataPath + "/StreamingAssets/" + DLL;
             }
             else
             {
-                 url = "jar:File://" + Application.dataPath + "!/assets/lj_client.ab";
+                 url = "jar:File://" + Application.dataPath + "!/assets/" + DLL;
             }
         }
 
@@ -352,13 +352,13 @@ public class Main : MonoBehaviour
 
             MainAssembly = Assembly.Load(asset.bytes);
 
-            Type script1 = MainAssembly.GetType("Client_Main");
+            Type clientMainType = MainAssembly.GetType("Client_Main");
             GameObject obj = GameObject.Find("Client_Main");
             if (null == obj)
             {
                 obj = new GameObject("Client_Main");
             }
-            obj.AddComponent(script1);
+            obj.AddComponent(clientMainType);
             obj.SendMessage("SetSubResourceAdrees", SubAddrees);
             obj.SendMessage("SetServerAdrees", ServerAddrees);
             www.assetBundle.Unload(false);
@@ -466,7 +466,7 @@ public class Main : MonoBehaviour
     public int m_targetFPS = 60;
 
     string local_url = string.Empty;
-    string lcoal_stream_url = string.Empty;
+    string local_stream_url = string.Empty;
     string local_text = string.Empty;
     string stream_text = string.Empty;
     string server_text = string.Empty;
