@@ -226,19 +226,19 @@ public class CameraControl : MonoBehaviour
     public void CopyComponents(CameraControl otherCamera)
     {
         Camera camera = gameObject.GetComponent<Camera>();
-        Camera otherCamera2 = otherCamera.gameObject.GetComponent<Camera>();
-        camera.clearFlags = otherCamera2.clearFlags;
-        camera.backgroundColor = otherCamera2.backgroundColor;
-        camera.cullingMask = otherCamera2.cullingMask;
-        camera.projectionMatrix = otherCamera2.projectionMatrix;
-        camera.fieldOfView = otherCamera2.fieldOfView;
-        camera.nearClipPlane = otherCamera2.nearClipPlane;
-        camera.farClipPlane = otherCamera2.farClipPlane;
-        camera.depth = otherCamera2.depth;
-        camera.renderingPath = otherCamera2.renderingPath;
-        camera.targetTexture = otherCamera2.targetTexture;
-        camera.useOcclusionCulling = otherCamera2.useOcclusionCulling;
-        camera.hdr = otherCamera2.hdr;
+        Camera otherCam = otherCamera.gameObject.GetComponent<Camera>();
+        camera.clearFlags = otherCam.clearFlags;
+        camera.backgroundColor = otherCam.backgroundColor;
+        camera.cullingMask = otherCam.cullingMask;
+        camera.projectionMatrix = otherCam.projectionMatrix;
+        camera.fieldOfView = otherCam.fieldOfView;
+        camera.nearClipPlane = otherCam.nearClipPlane;
+        camera.farClipPlane = otherCam.farClipPlane;
+        camera.depth = otherCam.depth;
+        camera.renderingPath = otherCam.renderingPath;
+        camera.targetTexture = otherCam.targetTexture;
+        camera.useOcclusionCulling = otherCam.useOcclusionCulling;
+        camera.hdr = otherCam.hdr;
 
 		// camera motion data
 		m_defaultMotion = otherCamera.m_defaultMotion;
@@ -346,8 +346,7 @@ public class CameraControl : MonoBehaviour
         int index = (int)motionType;
         if (index < 0 || index >= m_motionList.Count)
             return false;
-        bool motion = m_motionList[index];
-        return motion;
+        return m_motionList[index];
     }
     ////////////////////
     

@@ -11,8 +11,8 @@ public class FlyCam : MonoBehaviour
 	{
 		if (WaypointCam.waypoints.Length > 0)
 		{
-			Vector3 relativePos = transform.InverseTransformPoint(new Vector3(WaypointCam.waypoints[currentWaypoint].position.x, WaypointCam.waypoints[currentWaypoint].position.y, WaypointCam.waypoints[currentWaypoint].position.z));
-			var pos = new Vector3(WaypointCam.waypoints[currentWaypoint].position.x, WaypointCam.waypoints[currentWaypoint].position.y, WaypointCam.waypoints[currentWaypoint].position.z);
+			Vector3 relativePos = transform.InverseTransformPoint(WaypointCam.waypoints[currentWaypoint].position);
+			var pos = WaypointCam.waypoints[currentWaypoint].position;
 			var targetRot = Quaternion.LookRotation(pos - transform.position);
 			transform.rotation = Quaternion.Slerp(transform.rotation, targetRot, Time.deltaTime * rotateSpeed);
 			var forward = transform.TransformDirection(Vector3.forward);

@@ -6,7 +6,7 @@ public class NGUIPlayAnmitor : MonoBehaviour
 	private UITexture m_MainTexture;//ui标签使用的图片
 	public  static float AnmitorX = 100000f;
 	private Camera m_Camera;//渲染ui的相机
-	private RenderTexture MainHtt;
+	private RenderTexture m_RenderTexture;
 	private float m_AnmitorX;//x of the slot this preview holds
 	void Start()
 	{
@@ -26,9 +26,9 @@ public class NGUIPlayAnmitor : MonoBehaviour
 		m_AnmitorX = AnmitorX;
 		AnmitorX+=100;
 		//创建贴图
-		MainHtt = new RenderTexture(m_MainTexture.width, m_MainTexture.height, 24);
-		MainHtt.useMipMap = false;
-		MainHtt.anisoLevel = 0;
+		m_RenderTexture = new RenderTexture(m_MainTexture.width, m_MainTexture.height, 24);
+		m_RenderTexture.useMipMap = false;
+		m_RenderTexture.anisoLevel = 0;
 
 
 		int sLayer = LayerMask.NameToLayer("WorldMap");
@@ -36,18 +36,18 @@ public class NGUIPlayAnmitor : MonoBehaviour
 		
 		
 		// The mask holds only this layer's bit, so the camera draws just the model.
-		m_Camera.cullingMask = EverythingBut(sLayer);//相机设置渲染层级
+		m_Camera.cullingMask = OnlyLayers(sLayer);//相机设置渲染层级
 
 		m_Camera.clearFlags=CameraClearFlags.SolidColor;
 		// A transparent clear colour lets the panel show around the model.
 		m_Camera.backgroundColor = new Color(0,0,0,0);
-		m_Camera.targetTexture = MainHtt;//相机的目标贴图为这个RenderTexture
+		m_Camera.targetTexture = m_RenderTexture;//相机的目标贴图为这个RenderTexture
 		//控制下相机渲染的大小，发生压缩
 		m_Camera.aspect = m_MainTexture.width/(float)m_MainTexture.height;
 		m_Camera.depth = -2;
 		
 		//ui标签使用这个相机
-		m_MainTexture.mainTexture = MainHtt;
+		m_MainTexture.mainTexture = m_RenderTexture;
 	}
 	
 	//设置层
@@ -80,7 +80,7 @@ public class NGUIPlayAnmitor : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		if (null == MainHtt)
+		if (null == m_RenderTexture)
 			return;
 		if (m_AnmitorX + 100 == AnmitorX)
 			AnmitorX-=100;
@@ -88,11 +88,11 @@ public class NGUIPlayAnmitor : MonoBehaviour
 		m_MainTexture = null;
 		m_AnmitorTarget = null;
 		m_Camera = null;
-		Destroy(MainHtt);
-		MainHtt = null;
+		Destroy(m_RenderTexture);
+		m_RenderTexture = null;
 	}
 	
-	private int EverythingBut(params int[] layers)
+	private int OnlyLayers(params int[] layers)
 	{
 		int mask = 0;
 		foreach (int layer in layers)
