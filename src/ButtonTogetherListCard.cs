@@ -5,7 +5,7 @@ public class ButtonTogetherListCard : MonoBehaviour {
     public UIButton[] lstButton;
     public UI2DSprite img_active;
 
-    private static Dictionary<string, int> dq = new Dictionary<string, int>() {
+    private static Dictionary<string, int> buttonIndex = new Dictionary<string, int>() {
         {"btn_1", 0},
         {"btn_2", 1},
         {"btn_3", 2},

@@ -74,7 +74,7 @@ public class ShadowManager :  SingletonAsComponent<ShadowManager>
 
     void OnDestroy()
     {
-        if( m_shadowRT != null && m_shadowRT != null )
+        if( m_shadowRT != null )
         {
             DestroyImmediate(m_shadowRT);
         }
@@ -217,15 +217,15 @@ public class ShadowManager :  SingletonAsComponent<ShadowManager>
         if (m_shadowCamera != null && m_shadowRenderer != null)
         {
             Vector3 center = m_shadowCameraTransform.position;
-            float orthohenfsize = m_shadowCamera.orthographicSize;
+            float orthoHalfSize = m_shadowCamera.orthographicSize;
 
             Vector4 texOffset = Vector4.one;
             // Maps world XZ to texture space: origin is the lower-left corner of the view, scale
             // the full width. With centre x 100 and half-size 5, x starts at 95 with width 10.
-            texOffset.x = center.x - orthohenfsize;
-            texOffset.y = center.z - orthohenfsize;
-            texOffset.z = orthohenfsize * 2;
-            texOffset.w = orthohenfsize * 2;
+            texOffset.x = center.x - orthoHalfSize;
+            texOffset.y = center.z - orthoHalfSize;
+            texOffset.z = orthoHalfSize * 2;
+            texOffset.w = orthoHalfSize * 2;
 
             Shader.SetGlobalVector("_ShadowTexOffset", texOffset);
             

@@ -199,23 +199,23 @@ public class ShadowRenderer : MonoBehaviour {
     /// </summary>
     public static Matrix4x4 UpdateShadowMatrix(Vector3 planeNormal, float D, Vector3 light) {
         Matrix4x4 matrix = Matrix4x4.identity;
-        float num = Vector3.Dot(planeNormal, light);
-        matrix[0, 0] = num - planeNormal.x * light.x;
+        float dot = Vector3.Dot(planeNormal, light);
+        matrix[0, 0] = dot - planeNormal.x * light.x;
         matrix[0, 1] = -planeNormal.y * light.x;
         matrix[0, 2] = -planeNormal.z * light.x;
         matrix[0, 3] = -D * light.x;
         matrix[1, 0] = -planeNormal.x * light.y;
-        matrix[1, 1] = num - planeNormal.y * light.y;
+        matrix[1, 1] = dot - planeNormal.y * light.y;
         matrix[1, 2] = -planeNormal.z * light.y;
         matrix[1, 3] = -D * light.y;
         matrix[2, 0] = -planeNormal.x * light.z;
         matrix[2, 1] = -planeNormal.y * light.z;
-        matrix[2, 2] = num - planeNormal.z * light.z;
+        matrix[2, 2] = dot - planeNormal.z * light.z;
         matrix[2, 3] = -D * light.z;
         matrix[3, 0] = 0f;
         matrix[3, 1] = 0f;
         matrix[3, 2] = 0f;
-        matrix[3, 3] = num;
+        matrix[3, 3] = dot;
         return matrix;
     }
     

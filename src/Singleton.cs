@@ -11,9 +11,8 @@ public class Singleton<T> where T : new ()
         {
             if (ms_instance == null)
             {
-                // default(T) is non-null only for value types; reference types get a new instance.
                 // Creation is not locked across threads.
-                ms_instance = ((default(T)!=null) ? default(T) : new T());
+                ms_instance = new T();
             }
             return ms_instance;
         }

@@ -42,18 +42,18 @@ public class UISortBehavior : MonoBehaviour
 
 
                 
-                ParticleSystem[] psymas = widgetInFrontOfMe[t].GetComponentsInChildren<ParticleSystem>(true);
-                foreach (ParticleSystem pma in psymas)
+                ParticleSystem[] particleSystems = widgetInFrontOfMe[t].GetComponentsInChildren<ParticleSystem>(true);
+                foreach (ParticleSystem ps in particleSystems)
                 {
                     // sharedMaterials are the material assets, so the new queue affects every
                     // renderer that uses the same material.
-                    Material[] mss = pma.renderer.sharedMaterials;
+                    Material[] materials = ps.renderer.sharedMaterials;
 
-                    for (int i = 0; i < mss.Length; i++)
+                    for (int i = 0; i < materials.Length; i++)
                     {
-                        if (mss[i] != null && mss[i].renderQueue != renderQ_TYPE)
+                        if (materials[i] != null && materials[i].renderQueue != renderQ_TYPE)
                         {
-                            mss[i].renderQueue = renderQ_TYPE;
+                            materials[i].renderQueue = renderQ_TYPE;
                         }
 
                     }
@@ -61,16 +61,16 @@ public class UISortBehavior : MonoBehaviour
 
 
 
-                MeshRenderer[] psymas1 = widgetInFrontOfMe[t].GetComponentsInChildren<MeshRenderer>(true);
-                foreach (MeshRenderer pma in psymas1)
+                MeshRenderer[] meshRenderers = widgetInFrontOfMe[t].GetComponentsInChildren<MeshRenderer>(true);
+                foreach (MeshRenderer meshRenderer in meshRenderers)
                 {
-                    Material[] mss = pma.renderer.sharedMaterials;
+                    Material[] materials = meshRenderer.renderer.sharedMaterials;
 
-                    for (int i = 0; i < mss.Length; i++)
+                    for (int i = 0; i < materials.Length; i++)
                     {
-                        if (mss[i] != null && mss[i].renderQueue != renderQ_TYPE)
+                        if (materials[i] != null && materials[i].renderQueue != renderQ_TYPE)
                         {
-                            mss[i].renderQueue = renderQ_TYPE;
+                            materials[i].renderQueue = renderQ_TYPE;
                         }
 
                     }
@@ -78,16 +78,16 @@ public class UISortBehavior : MonoBehaviour
 
 
 
-                SkinnedMeshRenderer[] psymas2 = widgetInFrontOfMe[t].GetComponentsInChildren<SkinnedMeshRenderer>(true);
-                foreach (SkinnedMeshRenderer pma in psymas2)
+                SkinnedMeshRenderer[] skinnedMeshRenderers = widgetInFrontOfMe[t].GetComponentsInChildren<SkinnedMeshRenderer>(true);
+                foreach (SkinnedMeshRenderer skinnedMeshRenderer in skinnedMeshRenderers)
                 {
-                    Material[] mss = pma.renderer.sharedMaterials;
+                    Material[] materials = skinnedMeshRenderer.renderer.sharedMaterials;
 
-                    for (int i = 0; i < mss.Length; i++)
+                    for (int i = 0; i < materials.Length; i++)
                     {
-                        if (mss[i] != null && mss[i].renderQueue != renderQ_TYPE)
+                        if (materials[i] != null && materials[i].renderQueue != renderQ_TYPE)
                         {
-                            mss[i].renderQueue = renderQ_TYPE;
+                            materials[i].renderQueue = renderQ_TYPE;
                         }
 
                     }
