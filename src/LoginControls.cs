@@ -16,7 +16,7 @@ public class LoginControls : MonoBehaviour {
             SdkControls.It.showMessage("Tài khoản hoặc mật khẩu không được để trống!");
             return;
         }
-        GosuSDK.login((lblId.value), (lblPass.value), (result, profile) => {
+        GosuSDK.login(lblId.value, lblPass.value, (result, profile) => {
             if (result) {
                 SdkControls.It._profile = profile;
                 SdkControls.It.showTaikhoan();
@@ -44,7 +44,7 @@ public class LoginControls : MonoBehaviour {
             SdkControls.It.showMessage("Mật khẩu đơn giản, vui lòng đặt lại");
             return;
         }
-        GosuSDK.regAcount((lblId.value), (lblPass.value), (result, profile) => {
+        GosuSDK.regAcount(lblId.value, lblPass.value, (result, profile) => {
             if (result) {
                 SdkControls.It._profile = profile;
                 SdkControls.It.showTaikhoan();
@@ -68,10 +68,10 @@ public class LoginControls : MonoBehaviour {
     }
     public void fastlogin() {
         PlayerPrefs.SetString("RegFastAcount", "true");
-        GosuSDK.reg_fast_account((result, Proile) => {
+        GosuSDK.reg_fast_account((result, profile) => {
             if (result) {
                 SdkControls.It.isRegFastAccount = true;
-                SdkControls.It._profile = Proile;
+                SdkControls.It._profile = profile;
                 SdkControls.It.showTaikhoan();
             } else {
                 SdkControls.It.showMessage("Có sự cố, vui lòng tạo lại!.");

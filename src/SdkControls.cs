@@ -33,7 +33,7 @@ public class SdkControls : MonoBehaviour {
     }
     void Start() {
         It = this;
-        GosuSDK.Init(this, txtConfig.text.ToString());
+        GosuSDK.Init(this, txtConfig.text);
         if (PlayerPrefs.HasKey("RegFastAcount")) {
             isRegFastAccount = System.Boolean.Parse(PlayerPrefs.GetString("RegFastAcount"));
         } else {
@@ -46,13 +46,13 @@ public class SdkControls : MonoBehaviour {
         } else {
             string _jSon = PlayerPrefs.GetString("profile");
             JSONNode _node = JSON.Parse(_jSon);
-            BackProfile _profile = new BackProfile {
+            BackProfile savedProfile = new BackProfile {
                 userID = _node["userID"],
                 username = _node["username"],
                 enablePayment = _node["enablePayment"].AsInt,
                 accecstoken = _node["accecstoken"]
             };
-            StartCoroutine(this.refertoken(_profile.accecstoken, result => {
+            StartCoroutine(this.refertoken(savedProfile.accecstoken, result => {
                 if (result) {
                     showTaikhoan();
                 } else {
@@ -88,10 +88,10 @@ public class SdkControls : MonoBehaviour {
         }
         JSONNode data = JSON.Parse(wrequest.text);
         wrequest.Dispose();
-        StartCoroutine(GosuSDK.requestProfile(data["access_token"], (res, Prof) => {
+        StartCoroutine(GosuSDK.requestProfile(data["access_token"], (res, profile) => {
             if (res) {
                 GosuSDK.accecstoken = data["access_token"];
-                _profile = Prof;
+                _profile = profile;
                 result(true);
             } else {
                 result(false);
@@ -167,7 +167,7 @@ public class SdkControls : MonoBehaviour {
     }
     public void vaogame() {
         NGUITools.Destroy(obActive);
-        BackProfile _profile = new BackProfile {
+        BackProfile backProfile = new BackProfile {
             username = this._profile.UserName,
             userID = this._profile.UserID,
             enablePayment = this._profile.EnablePayment,
@@ -182,7 +182,7 @@ public class SdkControls : MonoBehaviour {
         _json["enablePayment_IOS"].AsInt = this._profile.EnablePayment_iOS;
         PlayerPrefs.SetString("profile", _json.ToString());
         GosuSDK.send_provide_id();
-        onLoginComplete(_profile);
+        onLoginComplete(backProfile);
         isLogined = true;
     }
 }

@@ -8,7 +8,7 @@ public class TaiKhoanControls : MonoBehaviour {
     // Use this for initialization
     void Start() {
         if (GosuSDK._config.providerid == "1002" || GosuSDK._config.providerid == "2003") {
-            btnBaovetaikhoan.gameObject.SetActive(SdkControls.It._profile.EnablePayment == 1 ? true : false);
+            btnBaovetaikhoan.gameObject.SetActive(SdkControls.It._profile.EnablePayment == 1);
         }
 
         lblNameTaiKhoan.text = SdkControls.It._profile.Status == -9 ? SdkControls.It._profile.UserID : SdkControls.It._profile.UserName;

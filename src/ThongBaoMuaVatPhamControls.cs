@@ -20,7 +20,7 @@ public class ThongBaoMuaVatPhamControls : MonoBehaviour {
     void Awake() {
 
     }
-    public void Init(int gosuCurrent, int lblPrice, string orderId, string orderInfo, int amout, System.Action<CODE_ERROS> result) {
+    public void Init(int gosuCurrent, int price, string orderId, string orderInfo, int amout, System.Action<CODE_ERROS> result) {
         lblGosu.text = string.Format("{0} Gosu", gosuCurrent == -1 ? 0 : gosuCurrent);
         iconGame.sprite2D = SdkControls.It.iconGame;
         lblNamegame.text = SdkControls.It.gameName;
@@ -48,8 +48,8 @@ public class ThongBaoMuaVatPhamControls : MonoBehaviour {
         WWW wwwrequest = new WWW("https://id.payportal.example/paygate/init", fOrder);
         yield return wwwrequest;
         Debug.Log(wwwrequest.text);
-        Debug.Log(wwwrequest.text.ToString());
-        SimpleJSON.JSONNode _node = SimpleJSON.JSON.Parse(wwwrequest.text.ToString());
+        Debug.Log(wwwrequest.text);
+        SimpleJSON.JSONNode _node = SimpleJSON.JSON.Parse(wwwrequest.text);
         string msg = _node["Data"].ToString().Split('=')[1].Split('"')[0];
         result(new CODE_ERROS() { code = _node["Code"].AsInt, message = string.Format("https://id.payportal.example/Paygate/CheckoutMobile?sdk={0}&token={1}&access_token={2}", 1, msg, GosuSDK.accecstoken) });
 

@@ -119,7 +119,7 @@ public class WebviewControls : MonoBehaviour {
 			StartCoroutine(GosuSDK.requestTokenID(code,actionLogin));
 		}
 		if(url[0]== "http://gosusdk.app/?order_id"){
-			StartCoroutine(GosuSDK.QueryOrder(url[1].ToString(),Payment_code));
+			StartCoroutine(GosuSDK.QueryOrder(url[1],Payment_code));
 			_uniwebviewDestroy();
 		}
 
