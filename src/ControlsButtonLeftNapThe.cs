@@ -35,13 +35,13 @@ public class ControlsButtonLeftNapThe : MonoBehaviour {
     void Update() {
 
     }
-    public void changeType(GameObject num) {
-        if (num.name == "btn_1") {
+    public void changeType(GameObject _obClick) {
+        if (_obClick.name == "btn_1") {
             NGUITools.Destroy(obActive);
             obActive = NGUITools.AddChild(gameObject, obTheCao);
             spriteActive.transform.parent = btnTheCao.transform;
             spriteActive.transform.localPosition = new Vector3(0, 0);
-        } else if (num.name == "btn_2") {
+        } else if (_obClick.name == "btn_2") {
             NGUITools.Destroy(obActive);
             obActive = NGUITools.AddChild(gameObject, obATM);
             spriteActive.transform.parent = btnATM.transform;

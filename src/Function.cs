@@ -49,10 +49,10 @@ public class Function
             }
             else
             {
-                DirectoryInfo d1 = new DirectoryInfo(d);
-                if (d1.GetFileSystemInfos().Length != 0)
+                DirectoryInfo subDir = new DirectoryInfo(d);
+                if (subDir.GetFileSystemInfos().Length != 0)
                 {
-                    DeleteFolder(d1.FullName);////递归删除子文件夹
+                    DeleteFolder(subDir.FullName);////递归删除子文件夹
                 }
                 Directory.Delete(d);
             }
