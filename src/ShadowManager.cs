@@ -48,19 +48,19 @@ public class ShadowManager :  SingletonAsComponent<ShadowManager>
         m_shadowRT = new RenderTexture(512, 512, 0, RenderTextureFormat.Default);
         m_shadowRT.wrapMode = TextureWrapMode.Clamp;
 
-        GameObject tempGO = Instantiate(m_shadowCameraPrefab) as GameObject;
-        tempGO.transform.parent = transform;
+        GameObject shadowCameraObject = Instantiate(m_shadowCameraPrefab) as GameObject;
+        shadowCameraObject.transform.parent = transform;
 
-        m_shadowCameraTransform = tempGO.transform;
+        m_shadowCameraTransform = shadowCameraObject.transform;
 
         // renderer组件
-        m_shadowRenderer = tempGO.GetComponent<ShadowRenderer>();
+        m_shadowRenderer = shadowCameraObject.GetComponent<ShadowRenderer>();
         if(m_shadowRenderer == null)
         {
             Debug.LogError("阴影相机上没有ShadowRenderer组件");
             return ;
         }
-        m_shadowCamera = tempGO.GetComponent<Camera>();
+        m_shadowCamera = shadowCameraObject.GetComponent<Camera>();
 
         m_shadowRenderer.SetRT(m_shadowRT);
         // Shaders sample the shadow under the name _ShadowTex, paired with _ShadowCenter and
